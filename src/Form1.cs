@@ -53,6 +53,7 @@ namespace stv_keybinds
             Tip.Text = server.Title;
 
             listBox1.Items.Clear();
+            players.Clear();
 
             stv_keybinds.Server_Browser.Player p;
             string name;
@@ -107,7 +108,21 @@ namespace stv_keybinds
                         players[index].StillConnected = true;
                     }
                 }
-                //2. Clear listbox and redraw list of current players (save assignment if player assignment still exists, otherwise add name back). This is for backwards closing piority in the GUI.
+                //2. Remove disconnected players from list and light up assigned icons.
+                for (int i = 0; i < players.Count; i++)
+                {
+                    if (!players[i].StillConnected)
+                    {
+                        if (!string.IsNullOrEmpty(players[i].Class) && !string.IsNullOrEmpty(players[i].Team))
+                        {
+                            displayActiveIcon(players[i].IconIndex);
+                        }
+
+                        players.RemoveAt(i);
+                        i--;
+                    }
+                }
+                //3. Clear listbox and redraw list of current players (save assignment if player assignment still exists, otherwise add name back). This is for backwards closing piority in the GUI.
                 listBox1.Items.Clear();
                 
                 for (int i = 0; i < players.Count; i++)
@@ -122,20 +137,6 @@ namespace stv_keybinds
                             int li = listBox1.Items.Count - 1;
                             addClassText(li);
                         }
-                    }
-                }
-                //3. Remove disconnected players from list and light up assigned icons.
-                for (int i = 0; i < players.Count; i++)
-                {
-                    if (!players[i].StillConnected)
-                    {
-                        if (!string.IsNullOrEmpty(players[i].Class) && !string.IsNullOrEmpty(players[i].Team))
-                        {
-                            displayActiveIcon(players[i].IconIndex);
-                        }
-
-                        players.RemoveAt(i);
-                        i--;
                     }
                 }
             }
@@ -322,7 +323,7 @@ namespace stv_keybinds
         {
             if (listBox1.SelectedIndices.Count > 0)
             {
-                foreach (int d in listBox1.SelectedIndices)
+                foreach (int d in listBox1.SelectedIndices.Cast<int>().ToList())
                 {
                     try
                     {
@@ -442,6 +443,7 @@ namespace stv_keybinds
                 pictureBoxes[i].TabIndex = 3 + playercount;
                 pictureBoxes[i].TabStop = false;
                 pictureBoxes[i].Tag = new int[] { i, 1 }; //first element is the index located for that given item in PictureBoxes array
+                ((ISupportInitialize)(pictureBoxes[i])).EndInit();
             }
         }
 
