@@ -61,8 +61,7 @@ namespace stv_keybinds.Server_Browser
                         reply.ReadByte(); //index
                         Player p = new Player();
                         p.Name = readString(reply);
-                        p.Score = reply.ReadInt32();
-                        p.Time = TimeSpan.FromSeconds(reply.ReadSingle()).ToString(@"hh\:mm\:ss");
+                        reply.ReadBytes(8); //score, seconds connected
                         players.Add(p);
                     }
 
