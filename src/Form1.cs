@@ -327,7 +327,7 @@ namespace stv_keybinds
                 {
                     try
                     {
-                        displayActiveIcon(players[d].IconIndex);
+                        if (players[d].IconIndex >= 0) displayActiveIcon(players[d].IconIndex);
                         resetPlayerData(d);
                         listBox1.Items.RemoveAt(d);
                         listBox1.Items.Insert(d, players[d].Name);
