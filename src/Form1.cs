@@ -229,9 +229,7 @@ namespace stv_keybinds
 
             if (s != ListBox.NoMatches)
             {
-                String name = players[s].Name;
                 String team = players[s].Team;
-                int number = players[s].Number;
                 int iiprev = players[s].IconIndex;
 
                 PictureBox pb = e.Data.GetData(typeof(PictureBox)) as PictureBox;
@@ -300,7 +298,7 @@ namespace stv_keybinds
             PictureBox pb = sender as PictureBox;
             int b = ((int[])pb.Tag)[1];
 
-            if (b == 1) (sender as PictureBox).DoDragDrop(sender, DragDropEffects.Move);
+            if (b == 1) pb.DoDragDrop(sender, DragDropEffects.Move);
         }
 
         /***     TIPS     ***/
