@@ -13,7 +13,7 @@ namespace stv_keybinds
 {
     public partial class Form1 : Form
     {
-        List<stv_keybinds.Server_Browser.Player> players = new List<Player>();
+        List<Player> players = new List<Player>();
 
         private Button button2;
         private Button button1;
@@ -55,7 +55,7 @@ namespace stv_keybinds
             listBox1.Items.Clear();
             players.Clear();
 
-            stv_keybinds.Server_Browser.Player p;
+            Player p;
             string name;
 
             if (server.NumPlayers > 0)
